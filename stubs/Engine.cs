@@ -57,12 +57,12 @@ namespace UnityEngine
             fresh = true;
         }
 
-        internal static void Load(int index)
+        internal static void Load(string name)
         {
-            if (index >= 0 && index < buildList.Length)
-                pending = buildList[index];
+            if (buildList.Contains(name))
+                pending = name;
             else
-                Debug.Log($"Scene {index} couldn't be loaded because it is not in the build list");
+                Debug.Log($"Scene '{name}' couldn't be loaded because it is not in the build list");
         }
 
         public static void Frame(float seconds, params KeyCode[] pressed)

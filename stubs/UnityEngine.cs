@@ -289,7 +289,8 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static Scene GetActiveScene() => Engine.scene;
-        public static void LoadScene(string sceneName) => Engine.Load(Array.IndexOf(Engine.buildList, sceneName));
-        public static void LoadScene(int sceneBuildIndex) => Engine.Load(sceneBuildIndex);
+        public static void LoadScene(string sceneName) => Engine.Load(sceneName);
+        public static void LoadScene(int sceneBuildIndex) =>
+            Engine.Load(sceneBuildIndex >= 0 && sceneBuildIndex < Engine.buildList.Length ? Engine.buildList[sceneBuildIndex] : "#" + sceneBuildIndex);
     }
 }
