@@ -158,11 +158,12 @@ public static class Game
         panel = new GameObject("pause");
         panel.SetActive(false);
 
+        int budget = int.Parse(lines[0]);
         tiles.Clear();
         for (int y = 0; y < rows.Length; y++)
             for (int x = 0; x < rows[y].Length; x++)
                 if (rows[y][x] != ' ')
-                    tiles.Add(Tile(rows[y][x], x, -y, int.Parse(lines[0])));
+                    tiles.Add(Tile(rows[y][x], x, -y, budget));
         foreach (GameObject tile in tiles.Where(t => t.CompareTag("buraco")))
             tile.GetComponent<BuracoController>().player = master.player;
 

@@ -162,7 +162,6 @@ namespace UnityEngine
         public static Vector3 right => new Vector3(1, 0);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public override string ToString() => $"({x}, {y}, {z})";
     }
 
     public struct Color
