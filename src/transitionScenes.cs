@@ -16,18 +16,18 @@ public class transitionScenes : MonoBehaviour
     {
         StartCoroutine(loadLevelNumber(level));
     }
-    public void transitionString( string levels)
+    public void transitionString( string levelName)
     {
-        StartCoroutine(LoadLevel(levels));
+        StartCoroutine(LoadLevel(levelName));
     }
 
 
-    IEnumerator LoadLevel (string levelIndexString)
+    IEnumerator LoadLevel (string levelName)
     {
         loadObject.GetComponent<Animator>().SetTrigger("start");
         // The delay lets the transition animation play before the scene is replaced.
         yield return new WaitForSeconds(transitionTime);
-        SceneManager.LoadScene(levelIndexString);
+        SceneManager.LoadScene(levelName);
     }
 
     IEnumerator loadLevelNumber(int levelIndex)
