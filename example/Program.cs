@@ -143,7 +143,7 @@ public static class Game
     {
         string[] lines = Maps[name].Split('\n');
         rows = lines.Skip(1).ToArray();
-        int index = Array.IndexOf(Engine.buildList, name);
+        int index = SceneManager.GetActiveScene().buildIndex;
         master = new GameObject("GameMaster").AddComponent<GameMaster>();
         master.enabled = index > 0;
         master.LevelAtual = name;
